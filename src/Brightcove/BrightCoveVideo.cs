@@ -6,14 +6,6 @@ using CommunityServer.Components;
 
 namespace VelvaBex.CS.BrightCove
 {
-    #region IBrightCoveObject interface
-    public interface IBrightCoveObject
-    {
-        void Populate(JsonReader reader);
-        BrightCoveObjectType Type { get; }
-    }
-    #endregion
-
     #region BrightCoveObjectBase class
     public abstract class BrightCoveObjectBase : IBrightCoveObject
     {

@@ -77,6 +77,12 @@ namespace VelvaBex.CS.BrightCove
 			get { return (long)base["DefaultPlayerID"]; }
 		}
 
+		[ConfigurationProperty("FindVideoRegularExpression", IsRequired = false)]
+		public string FindVideoRegularExpression
+		{
+			get { return string.IsNullOrEmpty(base["FindVideoRegularExpression"].ToString())?RegularExpressions.BrightCoveRegex.ToString():(string)base["FindVideoRegularExpression"]; }
+		}
+
 		[ConfigurationProperty("CacheLength", IsRequired = false, DefaultValue = 900)]
 		public int CacheLength
 		{

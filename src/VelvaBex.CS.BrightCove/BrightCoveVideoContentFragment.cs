@@ -29,6 +29,7 @@ namespace VelvaBex.CS.BrightCove.Controls
 			query.Fields.Add("shortDescription");
 			query.Fields.Add("thumbnailURL");
 			query.Fields.Add("FLVURL");
+			query.Fields.Add("linkURL");
 			
 			query.PageSize = this.GetIntValue("itemsInList",5);
 			
@@ -36,7 +37,7 @@ namespace VelvaBex.CS.BrightCove.Controls
 			//if we are doing pictures, set the repeater, if not do a simple list
 			list.ItemTemplate=new ItemTemplate(new ItemTemplate.DataBinder(BindDefaultContent),new ItemTemplate.ChildControlCreator(CreateDefaultContentControls));
 			list.Tag = (this.GetBoolValue("showThumbnail",false)? WrappedControlTag.ListItem:WrappedControlTag.CommonSidebarListCompact);
-			list.CssClass = this.GetStringValue("cssClass","CommonSidebarList");
+			list.CssClass = this.GetStringValue("listStyle","CommonSidebarList");
 
 			control.Controls.Add(list);
 		}

@@ -10,7 +10,7 @@ namespace VelvaBex.CS.BrightCove.Components
     /// Control utilities are a common place for methods that you need to share across a number of controls.  This way you
     /// can remove duplicates and provide a single place for retrieving the object.
     /// </summary>
-    public static class BCControlUtility
+    public static partial class BCControlUtility
     {
         /// <summary>
         /// Returns the current video from the given control.
@@ -51,6 +51,9 @@ namespace VelvaBex.CS.BrightCove.Components
                         }
                     }
                 }
+
+                if (video == null)
+                    video = GetCurrentVideoFromBody(currentControl);
             }
             return video;
         }

@@ -5,14 +5,14 @@ using CommunityServer.Blogs.Components;
 
 namespace VelvaBex.CS.BrightCove.Components
 {
-    public class BCControlUtility
+    public static partial class BCControlUtility
     {
         /// <summary>
         /// Returns the current video in the context of the control that is passed in
         /// </summary>
         /// <param name="control"></param>
         /// <returns></returns>
-        public static BrightCoveVideo GetCurrentVideo(System.Web.UI.Control control)
+        public static BrightCoveVideo GetCurrentVideoFromBody(System.Web.UI.Control control)
         {
             Post currentAsPost = CSControlUtility.Instance().GetCurrent<Post>(control);
             BrightCoveVideo currentVideo = null;
