@@ -79,9 +79,7 @@ namespace VelvaBex.CS.BrightCove.Example
         private static void Fragment(IEnumerable<string> savedValues)
         {
             BrightCoveVideoContentFragment fragment = new BrightCoveVideoContentFragment();
-            // as the host does, the options start from their defaults, then take the admin's values
-            foreach (Property property in fragment.GetPropertyGroups().SelectMany(g => g.Properties))
-                fragment.Values[property.Id] = property.DefaultValue;
+            // the values the admin saved; an option never saved falls back to the fragment's own default
             foreach (string pair in savedValues)
                 fragment.Values[pair.Substring(0, pair.IndexOf('='))] = pair.Substring(pair.IndexOf('=') + 1);
 

@@ -26,7 +26,7 @@ namespace VelvaBex.CS.BrightCove.Tests
         public void TextListShowsTheChosenPropertyAndLink()
         {
             string html = RenderFragment("itemsInList", "2", "sortBy", "PLAYS_TOTAL", "sortOrder", "DESC",
-                "displayProperty", "ShortDescription", "linkTarget", "Link", "listStyle", "SidebarVideos");
+                "displayProperty", "ShortDescription", "linkTarget", "Link", "listStyle", "SidebarVideos", "showThumbnail", "false");
 
             Assert.StartsWith("<ul class=\"SidebarVideos\">", html);
             Assert.Equal(new[] { "http://www.example.com/city", "http://www.example.com/trails" },
@@ -47,13 +47,22 @@ namespace VelvaBex.CS.BrightCove.Tests
         }
 
         [Fact]
+        public void UnsavedOptionsFollowTheConfiguredDefaults()
+        {
+            string html = RenderFragment();
+
+            Assert.Equal(new[] { "1004", "1002", "1005", "1001" },
+                Regex.Matches(html, @"bctid=(\d+)""><img").Cast<Match>().Select(m => m.Groups[1].Value));
+        }
+
+        [Fact]
         public void OptionsTakeTheirDefaultsFromTheConfiguration()
         {
             BrightCoveVideoContentFragment fragment = new BrightCoveVideoContentFragment();
             Property[] options = fragment.GetPropertyGroups().SelectMany(g => g.Properties).ToArray();
 
             Assert.Equal("Test videos", fragment.FragmentName);
-            Assert.Equal(new[] { "Test videos", "4", "True", "Name", "Video", "ASC", "PLAYS_TOTAL", "CommonSidebarList", "120", "90" },
+            Assert.Equal(new[] { "Test videos", "4", "True", "Name", "Video", "DESC", "PLAYS_TOTAL", "CommonSidebarList", "120", "90" },
                 options.Select(p => p.DefaultValue));
         }
     }
@@ -96,6 +105,21 @@ namespace VelvaBex.CS.BrightCove.Tests
             };
 
             Assert.Equal(new[] { "1006" }, Ids(Host.BindAndRender(list)));
+        }
+
+        [Fact]
+        public void QueryWithoutItsIdListsNothing()
+        {
+            BrightCoveVideoList campaign = new BrightCoveVideoList { QueryOverrides = new BrightCoveVideoQuery { QueryType = BrightCoveVideoQueryType.Campaign } };
+            BrightCoveVideoList related = new BrightCoveVideoList();
+            related.QueryOverrides = new BrightCoveVideoQuery
+            {
+                QueryType = BrightCoveVideoQueryType.Related,
+                VideoIDTemplate = new ItemTemplate((control, item) => control.Controls.Add(new LiteralControl("none")), control => { })
+            };
+
+            Assert.Empty(Ids(Host.BindAndRender(campaign)));
+            Assert.Empty(Ids(Host.BindAndRender(related)));
         }
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -19,6 +20,15 @@ namespace VelvaBex.CS.BrightCove.Tests
 
             Assert.Equal(new long[] { 1005, 1001 }, videos.Items.Select(v => v.id));
             Assert.Equal(6, videos.TotalRecords);
+        }
+
+        [Fact]
+        public void ListCallWithOtherFieldsIsNotServedFromTheCache()
+        {
+            BrightCoveVideos.FindAllVideos(3, 0, BCSortByType.MODIFIED_DATE, BCSortOrder.ASC, new List<string> { "id" });
+            BrightCoveResultSet<BrightCoveVideo> named = BrightCoveVideos.FindAllVideos(3, 0, BCSortByType.MODIFIED_DATE, BCSortOrder.ASC, new List<string> { "id", "name" });
+
+            Assert.Equal("Trail Cooking", named.Items[0].name);
         }
 
         [Fact]

@@ -303,6 +303,7 @@ namespace VelvaBex.CS.BrightCove
                             break;
                         default:
                             reader.Read();
+                            reader.Skip();
                             break;
                     }
                 }

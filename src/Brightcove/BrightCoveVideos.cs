@@ -12,7 +12,7 @@ namespace VelvaBex.CS.BrightCove
     {
 
         #region Private Members
-        static readonly string keyFormat = "PS:{0};PI:{1};CMD:{2};ID:{3};ST:{4};SO:{5}"; 
+        static readonly string keyFormat = "PS:{0};PI:{1};CMD:{2};ID:{3};ST:{4};SO:{5};F:{6}"; 
         #endregion
 
         #region Public Find Methods
@@ -24,7 +24,7 @@ namespace VelvaBex.CS.BrightCove
         /// <returns></returns>
         public static BrightCoveResultSet<BrightCoveVideo> FindAllVideos(int pageSize, int pageNumber, BCSortByType sortBy, BCSortOrder sortOrder, List<string> fields)
         {
-            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_all_videos", null, sortBy, sortOrder);
+            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_all_videos", null, sortBy, sortOrder, fields);
             BrightCoveResultSet<BrightCoveVideo> returnVideos = CSCache.Get(cacheKey) as BrightCoveResultSet<BrightCoveVideo>;
 
             if (returnVideos == null)
@@ -71,7 +71,7 @@ namespace VelvaBex.CS.BrightCove
         /// <returns></returns>
         public static BrightCoveResultSet<BrightCoveVideo> FindVideosByUserId(string userId, int pageSize, int pageNumber, BCSortByType sortBy, BCSortOrder sortOrder, List<string> fields)
         {
-            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_videos_by_user_id", userId, sortBy, sortOrder);
+            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_videos_by_user_id", userId, sortBy, sortOrder, fields);
             BrightCoveResultSet<BrightCoveVideo> returnVideos = CSCache.Get(cacheKey) as BrightCoveResultSet<BrightCoveVideo>;
 
             if (returnVideos == null)
@@ -121,7 +121,7 @@ namespace VelvaBex.CS.BrightCove
         public static BrightCoveResultSet<BrightCoveVideo> FindVideosByCampaignId(long campaignId, int pageSize, int pageNumber, BCSortByType sortBy, BCSortOrder sortOrder, List<string> fields)
         {
 
-            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_videos_by_campaign_id", campaignId, sortBy, sortOrder);
+            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_videos_by_campaign_id", campaignId, sortBy, sortOrder, fields);
             BrightCoveResultSet<BrightCoveVideo> returnVideos = CSCache.Get(cacheKey) as BrightCoveResultSet<BrightCoveVideo>;
 
             if (returnVideos == null)
@@ -172,7 +172,7 @@ namespace VelvaBex.CS.BrightCove
         /// <returns></returns>
         public static BrightCoveResultSet<BrightCoveVideo> FindVideosByText(string text, int pageSize, int pageNumber, BCSortByType sortBy, BCSortOrder sortOrder, List<string> fields)
         {
-            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_videos_by_text", text, sortBy, sortOrder);
+            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_videos_by_text", text, sortBy, sortOrder, fields);
             BrightCoveResultSet<BrightCoveVideo> returnVideos = CSCache.Get(cacheKey) as BrightCoveResultSet<BrightCoveVideo>;
 
             if (returnVideos == null)
@@ -288,7 +288,7 @@ namespace VelvaBex.CS.BrightCove
         /// <returns></returns>
         public static BrightCoveResultSet<BrightCoveVideo> FindRelatedVideos(long videoId, int pageSize, int pageNumber, List<string> fields)
         {
-            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_related_videos", videoId, BCSortByType.CREATION_DATE, BCSortOrder.ASC);
+            string cacheKey = CreateQueryKey(pageSize, pageNumber, "find_related_videos", videoId, BCSortByType.CREATION_DATE, BCSortOrder.ASC, fields);
             BrightCoveResultSet<BrightCoveVideo> returnVideos = CSCache.Get(cacheKey) as BrightCoveResultSet<BrightCoveVideo>;
 
             if (returnVideos == null)
@@ -567,9 +567,9 @@ namespace VelvaBex.CS.BrightCove
             return imploded;
         }
 
-        private static string CreateQueryKey(int pageSize, int pageIndex, string command, object id, BCSortByType sortType, BCSortOrder sortOrder)
+        private static string CreateQueryKey(int pageSize, int pageIndex, string command, object id, BCSortByType sortType, BCSortOrder sortOrder, List<string> fields)
         {
-            string key = string.Format(keyFormat, pageSize, pageIndex, command, id, sortType, sortOrder);
+            string key = string.Format(keyFormat, pageSize, pageIndex, command, id, sortType, sortOrder, fields == null ? null : Implode(fields));
             return key;
         } 
         #endregion

@@ -15,8 +15,8 @@ namespace VelvaBex.CS.BrightCove.Controls
 
 		public override void AddContentControls(Control control)
 		{
-			BCSortOrder sortOrder = (BCSortOrder)Enum.Parse(typeof(BCSortOrder), GetStringValue("sortOrder", BCSortOrder.ASC.ToString()));
-			BCSortByType sortBy = (BCSortByType)Enum.Parse(typeof(BCSortByType), GetStringValue("sortBy", BCSortByType.PUBLISH_DATE.ToString()));
+			BCSortOrder sortOrder = (BCSortOrder)Enum.Parse(typeof(BCSortOrder), GetStringValue("sortOrder", BrightCoveConfiguration.Instance.FragmentDefaults.SortOrder.ToString()));
+			BCSortByType sortBy = (BCSortByType)Enum.Parse(typeof(BCSortByType), GetStringValue("sortBy", BrightCoveConfiguration.Instance.FragmentDefaults.SortBy.ToString()));
 
 			BrightCoveVideoList list = new BrightCoveVideoList();
 
@@ -31,12 +31,12 @@ namespace VelvaBex.CS.BrightCove.Controls
 			query.Fields.Add("FLVURL");
 			query.Fields.Add("linkURL");
 			
-			query.PageSize = this.GetIntValue("itemsInList",5);
+			query.PageSize = this.GetIntValue("itemsInList",BrightCoveConfiguration.Instance.FragmentDefaults.ListSize);
 			
 			list.QueryOverrides = query;
 			//if we are doing pictures, set the repeater, if not do a simple list
 			list.ItemTemplate=new ItemTemplate(new ItemTemplate.DataBinder(BindDefaultContent),new ItemTemplate.ChildControlCreator(CreateDefaultContentControls));
-			list.Tag = (this.GetBoolValue("showThumbnail",false)? WrappedControlTag.ListItem:WrappedControlTag.CommonSidebarListCompact);
+			list.Tag = (this.GetBoolValue("showThumbnail",BrightCoveConfiguration.Instance.FragmentDefaults.ShowThumbnail)? WrappedControlTag.ListItem:WrappedControlTag.CommonSidebarListCompact);
 			list.CssClass = this.GetStringValue("listStyle","CommonSidebarList");
 
 			control.Controls.Add(list);
@@ -46,7 +46,7 @@ namespace VelvaBex.CS.BrightCove.Controls
 			BrightCoveVideoLinkTo linkTo = (BrightCoveVideoLinkTo)Enum.Parse(typeof(BrightCoveVideoLinkTo),this.GetStringValue("linkTarget", BrightCoveVideoLinkTo.Video.ToString()));
 			string displayProperty = this.GetStringValue("displayProperty", "Name");
 
-			if(this.GetBoolValue("showThumbnail",false))
+			if(this.GetBoolValue("showThumbnail",BrightCoveConfiguration.Instance.FragmentDefaults.ShowThumbnail))
 			{
 
 				double modifier = displayProperty.ToLower().Equals("none")?1.25:1.75;

@@ -136,7 +136,7 @@ namespace VelvaBex.CS.BrightCove.Controls
 		{
 			get
 			{
-				return (long)ViewState["CampaignID"];
+				return (long)(ViewState["CampaignID"] ?? 0L);
 			}
 			set
 			{
@@ -148,7 +148,7 @@ namespace VelvaBex.CS.BrightCove.Controls
 		{
 			get
 			{
-				return (long)ViewState["VideoID"];
+				return (long)(ViewState["VideoID"] ?? 0L);
 			}
 			set
 			{

@@ -20,7 +20,7 @@ namespace BrightCoveApi
         {
             "id", "name", "shortDescription", "longDescription", "creationDate", "publishedDate", "lastModifiedDate",
             "linkURL", "linkText", "tags", "videoStillURL", "thumbnailURL", "referenceId", "length", "economics",
-            "playsTotal", "playsTrailingWeek", "FLVURL"
+            "customFields", "cuePoints", "playsTotal", "playsTrailingWeek", "FLVURL"
         };
 
         private static readonly Dictionary<string, string> SortFields = new Dictionary<string, string>
