@@ -8,11 +8,11 @@ namespace VelvaBex.CS.BrightCove
     public static class RegularExpressions
     {
         /// <summary>
-        /// Player ID matches test into
+        /// Group that the player ID is matched into
         /// </summary>
         public static readonly string PlayerIdGroup = "bcpid";
         /// <summary>
-        /// Title ID matches test into
+        /// Group that the title ID is matched into
         /// </summary>
         public static readonly string TitleIdGroup = "bctid";
         /// <summary>
