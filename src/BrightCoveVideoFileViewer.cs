@@ -51,13 +51,11 @@ namespace VelvaBex.CS.BrightCove.Components
                     titleId = match.Groups[RegularExpressions.TitleIdGroup].Value;
 
                 
-                string viewerString = string.Format(viewerHtml, 
+                return string.Format(viewerHtml, 
                     width,
                     height,
                     playerId,
                     titleId);
-
-                return viewerString;
             }
             return string.Empty;
         } 

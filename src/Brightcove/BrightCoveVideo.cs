@@ -123,7 +123,7 @@ namespace VelvaBex.CS.BrightCove
 
         public String SourceURL
         {
-            get { return string.Format(BrightCove.BrightCoveConfiguration.Instance.VideoLinkFormat, BrightCove.BrightCoveConfiguration.Instance.DefaultPlayerID, this.id); }
+            get { return string.Format(BrightCoveConfiguration.Instance.VideoLinkFormat, BrightCoveConfiguration.Instance.DefaultPlayerID, this.id); }
         }
 
         public List<string> tags = new List<string>();

@@ -569,8 +569,7 @@ namespace VelvaBex.CS.BrightCove
 
         private static string CreateQueryKey(int pageSize, int pageIndex, string command, object id, BCSortByType sortType, BCSortOrder sortOrder, List<string> fields)
         {
-            string key = string.Format(keyFormat, pageSize, pageIndex, command, id, sortType, sortOrder, fields == null ? null : Implode(fields));
-            return key;
+            return string.Format(keyFormat, pageSize, pageIndex, command, id, sortType, sortOrder, fields == null ? null : Implode(fields));
         } 
         #endregion
     }

@@ -27,11 +27,7 @@ namespace VelvaBex.CS.BrightCove
 			HttpWebResponse response = webRequest.GetResponse() as HttpWebResponse;
 
 			TextReader reader = new StreamReader(response.GetResponseStream());
-			JsonReader tr = new JsonTextReader(reader);
-
-			
-
-			return tr;
+			return new JsonTextReader(reader);
 		}
 	}
 }

@@ -71,7 +71,7 @@ namespace VelvaBex.CS.BrightCove.Controls
 								videos = BrightCoveVideos.FindVideosByCampaignId(query.CampaignID,query.PageSize,query.PageIndex,query.SortBy,query.SortOrder,null);
 								break;
 							case BrightCoveVideoQueryType.Related:
-								videos = BrightCoveVideos.FindRelatedVideos(query.VideoID,query.PageSize, query.PageIndex,(List<string>)null);
+								videos = BrightCoveVideos.FindRelatedVideos(query.VideoID,query.PageSize, query.PageIndex,null);
 								break;
 							case BrightCoveVideoQueryType.Text:
 								videos = BrightCoveVideos.FindVideosByText(query.SearchText,query.PageSize,query.PageIndex,query.SortBy,query.SortOrder,null);

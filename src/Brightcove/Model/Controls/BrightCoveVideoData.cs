@@ -6,8 +6,6 @@ namespace VelvaBex.CS.BrightCove.Controls
 {
     public class BrightCoveVideoData : ObjectDataBase
     {
-        private BrightCoveVideo _data;
-
         protected override HyperLink GetHyperLink()
         {
             HyperLink link = null;
@@ -67,8 +65,7 @@ namespace VelvaBex.CS.BrightCove.Controls
         {
             get
             {
-                _data = VelvaBex.CS.BrightCove.Components.BCControlUtility.GetCurrentVideo(this);
-                return _data;
+                return VelvaBex.CS.BrightCove.Components.BCControlUtility.GetCurrentVideo(this);
             }
             set
             {
